@@ -1120,6 +1120,7 @@ public class GoatController : MonoBehaviour {
 		if (state != GoatState.kGoatStateDeath && state != GoatState.kGoatStateExploding && state != GoatState.kGoatStateExplodingDown) {
 			state = GoatState.kGoatStateExploding;
 			PlayAnimation(5);
+			StartCoroutine(StartExplosion());
 			StartCoroutine (ExplodeDown(1.5f));
 		}
 	}
