@@ -119,17 +119,12 @@ namespace UnityEngine {
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } }
 		public Transform transform { get { return gameObject.transform; } }
-		public Animation animation { get { return gameObject.animation; } }
 		public Collider collider { get { return gameObject.collider; } }
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public AudioSource audio { get { return gameObject.audio; } }
 
 		public T GetComponent<T>() where T : Component {
 			return gameObject.GetComponent<T>();
-		}
-
-		public bool CompareTag(string value) {
-			return gameObject.CompareTag(value);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
