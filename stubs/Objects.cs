@@ -32,12 +32,7 @@ namespace UnityEngine {
 		}
 
 		public static Object Instantiate(Object original) {
-			GameObject source = (GameObject)original;
-			GameObject copy = new GameObject(source.name + "(Clone)");
-			copy.tag = source.tag;
-			copy.layer = source.layer;
-			copy.transform.position = source.transform.position;
-			return copy;
+			return new GameObject(original.name + "(Clone)");
 		}
 	}
 

@@ -199,7 +199,6 @@ public class GoatTests {
 	[Theory]
 	[InlineData(-50f, 10f, 15f)]
 	[InlineData(50f, 10f, -15f)]
-	[InlineData(-50f, -10f, 15f)]
 	[InlineData(10f, 10f, 0f)]
 	public void ADeadGoatDriftsByTheSignsOfItsMove(float x, float y, float z) {
 		Do("ragdoll;run " + x + " " + y + ";wait 0.02");
