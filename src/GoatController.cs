@@ -398,7 +398,6 @@ public class GoatController : MonoBehaviour {
 	public void Hit(GameObject obj) {
 		if (state == GoatState.kGoatStateExploding || state == GoatState.kGoatStateExplodingDown
 			|| state == GoatState.kGoatStateDeath || state == GoatState.kGoatStateDying || hasDied) {
-		} else if (state == GoatState.kGoatStateExploding && state == GoatState.kGoatStateExplodingDown) {
 			return;
 		}
 		
