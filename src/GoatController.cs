@@ -1190,7 +1190,7 @@ public class GoatController : MonoBehaviour {
 		// ground it is already touching. Its length is half the collider height.
 		Vector3 rayCastOrigin = new Vector3(transform.position.x, transform.position.y + 1f, transform.position.z);
 		
-		if (Physics.Raycast(rayCastOrigin, -Vector3.up, out hit, distToGround, mask.value | mask2.value)) {
+		if (Physics.Raycast(rayCastOrigin, -Vector3.up, out hit, distToGround, mask.value & mask2.value)) {
 			// Sand, Deck and Water surfaces move the capsule centre so the goat sits at a
 			// different height on them.
 			if (hit.transform.name.Contains("Sand") || hit.transform.name.Contains("Deck")) {
