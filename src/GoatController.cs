@@ -1171,6 +1171,10 @@ public class GoatController : MonoBehaviour {
 	
 	IEnumerator GetBackExplodeNormal(float delay) {
 		yield return new WaitForSeconds(delay);
+		// BecomeIdle refuses Death, so the landing's Death goes back to the fall's state first.
+		if (state == GoatState.kGoatStateDeath) {
+			state = GoatState.kGoatStateExplodingDown;
+		}
 		BecomeIdle();
 	}
 	
