@@ -391,9 +391,9 @@ public class GoatController : MonoBehaviour {
 	
 	/// <summary>
 	/// The item is chosen by substring match on the object name, and the first branch that matches
-	/// wins. Order therefore matters: "Barrel" must come before "Bar", "StreetlightCopter" before
-	/// "Streetlight", "Cart" before "Car", and "woman" before "Man"/"man". A name that matches
-	/// nothing scores 0 with an empty item.
+	/// wins. Order therefore matters: "Barrel" and "Road_Barrier" must come before "Bar",
+	/// "StreetlightCopter" before "Streetlight", "Cart" before "Car", and "woman" before "Man"/"man".
+	/// A name that matches nothing scores 0 with an empty item.
 	/// </summary>
 	public void Hit(GameObject obj) {
 		if (state == GoatState.kGoatStateExploding || state == GoatState.kGoatStateExplodingDown
@@ -470,6 +470,10 @@ public class GoatController : MonoBehaviour {
 			score = 2;
 			item = "Sofa";
 			SoundManager.SharedController().PlayWoodSound();
+		} else if (name.Contains("Road_Barrier")) {
+			score = 5;
+			item = "Road Barrier";
+			SoundManager.SharedController().PlayMetalSound();
 		} else if (name.Contains("Bar") || name.Contains("bar")) {
 			score = 5;
 			item = "Bar";
@@ -617,10 +621,6 @@ public class GoatController : MonoBehaviour {
 		} else if (name.Contains("Pipe")) {
 			score = 5;
 			item = "Pipe";
-			SoundManager.SharedController().PlayMetalSound();
-		} else if (name.Contains("Road_Barrier")) {
-			score = 5;
-			item = "Road Barrier";
 			SoundManager.SharedController().PlayMetalSound();
 		} else if (name.Contains("Signboard")) {
 			score = 3;
