@@ -182,12 +182,9 @@ public class GoatController : MonoBehaviour {
 			return;
 		}
 		
-		Rigidbody rb = null;
-		Transform tr;
-		tr = null;
+		Rigidbody rb = rigidbody;
+		Transform tr = transform;
 		float explodePower = 100000f;
-		rb = rigidbody;
-		tr = transform;
 		
 		if (state == GoatState.kGoatStateWalking || state == GoatState.kGoatStateRunning || state == GoatState.kGoatStateAttack) {
 			Vector3 forward = transform.TransformDirection(Vector3.forward);
