@@ -42,7 +42,7 @@ public class GoatController : MonoBehaviour {
 	private float yCheck;
 	private float maxLimit = 298f;
 	private int rayCastCount;
-	private int cointCount;
+	private int coinCount;
 	private int achCount;
 	private int totalKillings;
 	
@@ -65,7 +65,7 @@ public class GoatController : MonoBehaviour {
 			shadow.SetActive(false);
 		}
 		
-		cointCount = 0;
+		coinCount = 0;
 		isFireworksPlayed = false;
 	}
 	
