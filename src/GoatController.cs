@@ -1059,7 +1059,7 @@ public class GoatController : MonoBehaviour {
 			}
 			
 			// For example, with 3 goals found out of 5 the label reads "3/5".
-			coinLabel.text = string.Empty + achCount + "/" + Controller.SharedController().GetMissionCount();
+			coinLabel.text = achCount + "/" + Controller.SharedController().GetMissionCount();
 			
 			if (achCount == Controller.SharedController().GetMissionCount()) {
 				GameController.SharedController().EndMissions(false);
